@@ -7,14 +7,9 @@ namespace GoogleMobileAds.Api {
 	public enum AdPosition { Top }
 
 	public class AdSize {
-		// A smart banner takes its size from the screen; the stand-in draws nothing, so it has none.
-		public static readonly AdSize SmartBanner = new AdSize(0, 0);
-		public int Width, Height;
-
-		public AdSize(int width, int height) {
-			Width = width;
-			Height = height;
-		}
+		// A smart banner takes its size from the screen; the stand-in draws nothing, so its height is 0.
+		public static readonly AdSize SmartBanner = new AdSize();
+		public int Height;
 	}
 
 	public class AdRequest {

@@ -192,7 +192,7 @@ namespace UnityEngine {
 		}
 
 		static IEnumerable<MonoBehaviour> Behaviours(GameObject o) =>
-			o.activeSelf ? o.components.OfType<MonoBehaviour>().ToList() : Enumerable.Empty<MonoBehaviour>();
+			o.activeSelf ? o.components.OfType<MonoBehaviour>() : Enumerable.Empty<MonoBehaviour>();
 
 		// Messages are found by name, private ones too.
 		static void Send(MonoBehaviour b, string message) =>
