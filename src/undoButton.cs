@@ -10,7 +10,6 @@ public class undoButton : MonoBehaviour
     public float stolenHeight;
 
     private void Start()
-
     {
         ResizeSpriteToScreen();
         // Must run after ResizeSpriteToScreen, which sets the screen sizes and scale used here.
@@ -20,7 +19,7 @@ public class undoButton : MonoBehaviour
     {
         SpriteRenderer sr = GetComponent<SpriteRenderer>();
 
-        transform.localScale = new Vector3(1f, 1f, 1f);
+        transform.localScale = Vector3.one;
 
         var width = sr.sprite.bounds.size.x;
         var height = sr.sprite.bounds.size.y;
