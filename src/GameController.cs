@@ -69,8 +69,7 @@ public class GameController : MonoBehaviour {
 	void ResizeBoardForTablets() {
 		if (DeviceDiagonalSizeInInches () > 6.5f) {
 			// Screens over 6.5 inches get 1.5 times as many rows, floored: 15 rows become 22.
-			float num = boardHeight * 15;
-			boardHeight = (int)(Mathf.Floor(num / 10));
+			boardHeight = (int)Mathf.Floor(boardHeight * 1.5f);
 		}
 	}
 
@@ -98,7 +97,7 @@ public class GameController : MonoBehaviour {
 		Debug.Log ("height to use for one" + heightToUseForOneBlank);
 
 
-		SpriteRenderer blankRenderer = ((GameObject) blank.gameObject).GetComponent<SpriteRenderer>();
+		SpriteRenderer blankRenderer = blank.gameObject.GetComponent<SpriteRenderer>();
 		float blankWidth = blankRenderer.sprite.bounds.size.x;
 		float blankHeight = blankRenderer.sprite.bounds.size.y;
 		Debug.Log ("blank dimensions:" + blankWidth + "x" + blankHeight);
@@ -232,7 +231,8 @@ public class GameController : MonoBehaviour {
 		// Reports the row count after any tablet resize.
 		Analytics.CustomEvent("newGame", new Dictionary<string, object>	{
 			{ "boardHeight", boardHeight },
-		});		if (bannerView != null)
+		});
+		if (bannerView != null)
 			bannerView.Destroy ();
 		else
 			Debug.Log ("bannerView = NULL !!!");
