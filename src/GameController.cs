@@ -24,7 +24,7 @@ public class GameController : MonoBehaviour {
 	/// <summary>
 	/// Holds ClickLocation entries, newest on top, so Undo reverts moves in reverse order.
 	/// </summary>
-	Stack undoQueue;
+	Stack undoStack;
 
 	FieldState[,] board;
 	BlankScript[,] boardControls;
@@ -122,7 +122,7 @@ public class GameController : MonoBehaviour {
 
 	void initBoard () {
 		gameState = GameState.GameInProgress;
-		undoQueue = new Stack ();
+		undoStack = new Stack ();
 		board = new FieldState[boardWidth, boardHeight];
 
 		for(int x = 0; x < boardWidth; x++) {
@@ -248,9 +248,9 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 
-		if (undoQueue.Count > 0) {
+		if (undoStack.Count > 0) {
 
-			ClickLocation cl = undoQueue.Pop () as ClickLocation;
+			ClickLocation cl = undoStack.Pop () as ClickLocation;
 			Debug.Log ("Undo at:" + cl.x + "," + cl.y);
 			board [cl.x, cl.y] = FieldState.empty;
 			boardControls [cl.x, cl.y].setEmpty(getBlankSpriteIDFromCoords(cl.x, cl.y));
@@ -401,7 +401,7 @@ public class GameController : MonoBehaviour {
 
 
 		// Pushed only after the checks above pass, so every undo entry is a placed mark.
-		undoQueue.Push (new ClickLocation (x, y));
+		undoStack.Push (new ClickLocation (x, y));
 
 		board [x, y] = nextMove;
 
